@@ -1,0 +1,10 @@
+namespace Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck
+{
+    public enum PerformanceCheckParsingStatus
+    {
+        Success,
+        CRCFailure,
+        NoResult,
+        ErrorEncountered
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck
+{
+    public enum PerformanceCheckVersion
+    {
+        ProDuo,
+        ProDuoPap,
+        ProDuoNoPapYesNiv,
+        ProDuoPapYesAutoNiv
+    }
+}
