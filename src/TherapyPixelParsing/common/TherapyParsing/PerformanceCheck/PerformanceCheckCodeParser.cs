@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zentevik.Obtedex.TherapyDataContainers;
 using Zentevik.Obtedex.TherapyDataContainers.DataParsing.Common;
-using Zentevik.Obtedex.TherapyDataContainers.DataParsing.Interfaces;
 using Zentevik.Obtedex.TherapyDataContainers.Exception;
 using Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck;
 using Zentevik.Obtedex.TherapyParsing.BitArgumentParser;

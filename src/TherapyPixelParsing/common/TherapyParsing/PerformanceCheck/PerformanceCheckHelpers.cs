@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
-using Zentevik.Obtedex.TherapyDataContainers.DataParsing.Common;
-using Zentevik.Obtedex.TherapyDataContainers.DataParsing.Interfaces;
 using Encore.Utilities;
 
 namespace Zentevik.Obtedex.TherapyParsing.PerformanceCheck
